@@ -1,0 +1,16 @@
+using UnityEngine;
+using UnityEngine.Networking;
+using BInterfaces;
+
+/// <summary>
+/// Component with no behaviour yet.
+/// </summary>
+public class BDataLoader : MonoBehaviour
+{
+    private void Awake()
+    {
+       
+    }
+
+    
+}

@@ -1,0 +1,34 @@
+using UnityEngine;
+
+public class BPersistentGameObject : MonoBehaviour
+{
+  bool isPrimary;
+
+  /// <summary>
+  /// Only the single object with this name persists across loads. When copies exist, none of them
+  /// are marked primary.
+  /// </summary>
+  void Awake()
+  {
+    var numDuplicates = 0;
+    foreach (var go in FindObjectsOfType<BPersistentGameObject>())
+    {
+      if (go.name == gameObject.name)
+        ++numDuplicates;
+    }
+    if (numDuplicates == 1)
+    {
+      isPrimary = true;
+      DontDestroyOnLoad(gameObject);
+    }
+  }
+
+  void Start()
+  {
+    if (!isPrimary)
+    {
+      // Only this component is removed, not its GameObject.
+      Destroy(this);
+    }
+  }
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class BPersistentGameObjectMaker : MonoBehaviour
+{
+  public string NameToCheck;
+
+  private void Awake()
+  {
+    var instanceCount = 0;
+    // Instantiate appends "(Clone)", so that suffixed name is what is matched.
+    var ididthis = NameToCheck + "(Clone)";
+    foreach (var go in FindObjectsOfType<BPersistentGameObject>())
+    {
+      if (go.name == ididthis)
+        ++instanceCount;
+    }
+
+    if (instanceCount == 0)
+    {
+      var g = Resources.Load<GameObject>("Prefabs/" + NameToCheck);
+      Instantiate(g);
+    }
+    // The maker removes itself either way.
+    Destroy(gameObject);
+  }
+}
