@@ -62,6 +62,8 @@ public class Chef : MonoBehaviour
             string previousAnimation = bodySkeletonAnimation.AnimationName;
             var bodyAnimation = bodySkeletonAnimation.state.SetAnimation(0, animation, loop);
             var handsAnimation = handsSkeletonAnimation.state.SetAnimation(0, animation, loop);
+            bodyAnimation.TimeScale = speed;
+            handsAnimation.TimeScale = speed;
             // When "PrepStart" is replayed over itself, start 0.1 s in.
             if (previousAnimation == animation && animation == "PrepStart")
             {

@@ -119,7 +119,7 @@ public class GameManager : MonoBehaviour {
 	void Start ()
 	{
 		this.timePaused = Time.time;
-		BScreenFade.StartFadeToClear (.5f);
+		BScreenFade.StartFadeToClear (.5f, true);
 
 		this.trashButton.onClick.AddListener (this.resetToPhase1);
 
@@ -160,10 +160,10 @@ public class GameManager : MonoBehaviour {
 	}
 
 	void Update () {
-		// Difficulty rises by one roughly every 36 seconds of Time.time, capped at 2, so 0 to 35
-		// seconds gives 0, 36 to 71 gives 1, and later gives 2. It counts from the time the app
-		// started, not from the round start or unpaused time.
-		if (this.gameStarted) { this.difficulty = Mathf.Min ((int)(Time.time * .028f), 2); }
+		// Difficulty rises by one roughly every 36 seconds of unpaused time, capped at 2, so 0 to 35
+		// seconds gives 0, 36 to 71 gives 1, and later gives 2. It counts from the scene's start,
+		// less the pauses.
+		if (this.gameStarted) { this.difficulty = Mathf.Min ((int)(this.TimeUnpaused * .028f), 2); }
 		if (this.Paused) { this.timePaused += Time.deltaTime; }
 		if (this.showingResults) {
 			float inTime = .5f;

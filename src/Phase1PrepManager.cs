@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
 using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
 
 public class Phase1PrepManager : MonoBehaviour, IPhaseManager
 {
@@ -300,8 +299,9 @@ public class Phase1PrepManager : MonoBehaviour, IPhaseManager
 
 			// A ticket-based random pick marks the flag, so the following spawn tries to supply an
 			// ingredient from the best ticket that is not already anywhere in ingredients. The
-			// flag is never cleared here.
+			// supplied spawn clears it.
 			if (lastIngredientSpawnedWasRandom || !DesignValues.IsNextIngredientSpawnRandomFromTickets) {
+				lastIngredientSpawnedWasRandom = false;
 				Ticket bestTicket;
 				bool allTicketsComplete;
 				TicketManager.Instance.FindBestMatchingTicket(ingredients, out bestTicket, out allTicketsComplete);

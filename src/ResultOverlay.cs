@@ -23,7 +23,7 @@ public class ResultOverlay : GameOverlay
 
     private void Start()
     {
-        // The badge starts hidden; nothing in this class shows it.
+        // The badge starts hidden; ShowResults shows it for a new best.
         newHighScoreBadge.SetActive(false);
         restartButton.onClick.AddListener(() =>
         {
@@ -42,5 +42,7 @@ public class ResultOverlay : GameOverlay
         scoreAmount.text = GameManager.FormatScore(_score);
         // Shown as "Best: " followed by the value from GameManager.FormatScore.
         bestScoreAmount.text = "Best: " + GameManager.FormatScore(_bestScore);
+        // GameManager saves a new best before this call, so the score then equals the best.
+        newHighScoreBadge.SetActive(_score > 0 && _score == _bestScore);
     }
 }

@@ -10,8 +10,8 @@ public class ScaleWobble : MonoBehaviour
     float startTime;
 
     /// <summary>
-    /// Scale oscillates around 1. The divisor 1/(t*decay) makes the swing above 1 until t*decay
-    /// reaches 1; with decay 2 it is 10 at t = 0.05.
+    /// Scale oscillates around 1 by amount. The divisor 1/(t*decay) makes the swing above amount
+    /// until t*decay reaches 1; with decay 2 it is 10 times amount at t = 0.05.
     /// </summary>
     private void Update()
     {
@@ -21,9 +21,9 @@ public class ScaleWobble : MonoBehaviour
         // Before Play, startTime is 0, so elapsed time is counted from scene start.
         if (elapsedT != 0 && decay != 0) delayFactor = 1 / (elapsedT * decay);
 
-        float scaleX = Mathf.Sin(elapsedT * speed) * delayFactor + 1;
+        float scaleX = Mathf.Sin(elapsedT * speed) * delayFactor * amount + 1;
         // Y is offset by stretch cycles of 2π before multiplying by speed.
-        float scaleY = Mathf.Sin((elapsedT + Mathf.PI * 2 * stretch) * speed) * delayFactor + 1;
+        float scaleY = Mathf.Sin((elapsedT + Mathf.PI * 2 * stretch) * speed) * delayFactor * amount + 1;
 
         transform.localScale = new Vector3(scaleX, scaleY, transform.localScale.z);
     }

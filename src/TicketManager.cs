@@ -41,8 +41,7 @@ public class TicketManager : MonoBehaviour
     {
         foreach (Ticket ticket in tickets)
         {
-            // Destroys the Ticket component only, leaving its GameObject in the scene.
-            Destroy(ticket);
+            Destroy(ticket.gameObject);
         }
         tickets.Clear();
     }

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using TMPro;
 using System.Collections;
 using DG.Tweening;
-using DG.Tweening.Plugins.Core.PathCore;
 using System.Collections.Generic;
 
 public class TitleManager : MonoBehaviour {

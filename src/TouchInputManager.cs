@@ -69,8 +69,8 @@ public class TouchInputManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Taps per second over the current burst: count divided by the summed gaps between timestamps.
-    /// Taps at 0, 0.2 and 0.4 give 3 / 0.4 = 7.5. Fewer than two taps returns 0.
+    /// Taps per second over the current burst: the gaps' count divided by the summed gaps between
+    /// timestamps. Taps at 0, 0.2 and 0.4 give 2 / 0.4 = 5. Fewer than two taps returns 0.
     /// </summary>
     public static float TouchesPerSecond()
     {
@@ -84,7 +84,7 @@ public class TouchInputManager : MonoBehaviour
             }
             // Two taps in the same frame share a timestamp, giving a gap of 0; if all gaps are 0
             // this divides by zero.
-            return count / sum;
+            return (count - 1) / sum;
         }
         return 0;
     }

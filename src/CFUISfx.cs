@@ -1,0 +1,10 @@
+/// <summary>
+/// Each member needs a case in BBaseUI.PlayUISfx.
+/// </summary>
+public enum CFUISfx
+{
+    None,
+    ButtonForward,
+    ButtonBackward,
+    ButtonBigSound,
+}

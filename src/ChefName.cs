@@ -1,0 +1,5 @@
+public enum ChefName
+{
+    Lorraine,
+    Benedict,
+}

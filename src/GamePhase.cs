@@ -1,0 +1,7 @@
+/// <summary>
+/// Station indices into GameManager's phases, for SwitchPhase.
+/// </summary>
+public static class GamePhase
+{
+    public const int CookCupid = 1;
+}
