@@ -104,32 +104,21 @@ namespace DG.Tweening
 
         internal static Vector3 Snap(Vector3 v) => new Vector3(MathF.Round(v.x), MathF.Round(v.y), MathF.Round(v.z));
 
-        internal static Tweener Float(Component target, Func<float> get, Action<float> set, float end, float duration)
+        // A tween from the value read when it starts to end, written through set at each linear progress.
+        static Tweener Value<T>(Component target, Func<T> get, Action<T> set, T end, float duration, Func<T, T, float, T> blend)
         {
-            float start = 0f;
+            T start = default;
             var tw = new PlainTweener(target, duration);
             tw.begin = () => start = get();
-            tw.apply = t => set(L(start, end, t));
+            tw.apply = t => set(blend(start, end, t));
             return Add(tw);
         }
 
-        internal static Tweener Vector(Component target, Func<Vector3> get, Action<Vector3> set, Vector3 end, float duration)
-        {
-            Vector3 start = default;
-            var tw = new PlainTweener(target, duration);
-            tw.begin = () => start = get();
-            tw.apply = t => set(L(start, end, t));
-            return Add(tw);
-        }
+        internal static Tweener Float(Component target, Func<float> get, Action<float> set, float end, float duration) => Value(target, get, set, end, duration, L);
 
-        internal static Tweener Colour(Component target, Func<Color> get, Action<Color> set, Color end, float duration)
-        {
-            Color start = default;
-            var tw = new PlainTweener(target, duration);
-            tw.begin = () => start = get();
-            tw.apply = t => set(L(start, end, t));
-            return Add(tw);
-        }
+        internal static Tweener Vector(Component target, Func<Vector3> get, Action<Vector3> set, Vector3 end, float duration) => Value(target, get, set, end, duration, L);
+
+        internal static Tweener Colour(Component target, Func<Color> get, Action<Color> set, Color end, float duration) => Value(target, get, set, end, duration, L);
 
         // Only the alpha moves; the other channels are read each frame so a colour set meanwhile is kept.
         internal static Tweener Alpha(Component target, Func<Color> get, Action<Color> set, float end, float duration)

@@ -66,7 +66,6 @@ namespace UnityEngine
 		private static HashSet<KeyCode> frameKeys = new HashSet<KeyCode>();
 
 		public static Touch[] touches { get { return (Touch[])frameTouches.Clone(); } }
-		public static int touchCount { get { return frameTouches.Length; } }
 		public static bool GetKeyDown(KeyCode key) { return frameKeys.Contains(key); }
 
 		internal static void Feed(Touch touch) { nextTouches.Add(touch); }
@@ -134,20 +133,9 @@ namespace UnityEngine
 			return Values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue;
 		}
 
-		public static void SetInt(string key, int value) { Set(key, value.ToString()); }
-
-		public static float GetFloat(string key, float defaultValue = 0)
+		public static void SetInt(string key, int value)
 		{
-			return Values.TryGetValue(key, out string v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
-		}
-
-		public static void SetFloat(string key, float value) { Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
-
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-
-		public static void DeleteKey(string key)
-		{
-			Values.Remove(key);
+			Values[key] = value.ToString();
 			Save();
 		}
 
@@ -162,12 +150,6 @@ namespace UnityEngine
 			var lines = new List<string>();
 			foreach (KeyValuePair<string, string> pair in Values) lines.Add(pair.Key + "\t" + pair.Value);
 			File.WriteAllLines(Host.PlayerPrefsPath, lines);
-		}
-
-		private static void Set(string key, string value)
-		{
-			Values[key] = value;
-			Save();
 		}
 
 		internal static void Forget() { values = null; }
