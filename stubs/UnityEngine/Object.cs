@@ -60,8 +60,6 @@ namespace UnityEngine
 		internal bool prefab;
 		internal bool persistent;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name) : this(name, true) { }
 
 		internal GameObject(string name, bool root)
@@ -127,22 +125,21 @@ namespace UnityEngine
 			return all.Length > 0 ? all[0] : default(T);
 		}
 
-		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive)
+		/// <summary>On this object and its children that are active.</summary>
+		public T[] GetComponentsInChildren<T>()
 		{
 			var found = new List<T>();
-			Collect(this, includeInactive, found);
+			Collect(this, found);
 			return found.ToArray();
 		}
 
-		private static void Collect<T>(GameObject go, bool includeInactive, List<T> found)
+		private static void Collect<T>(GameObject go, List<T> found)
 		{
-			if (!includeInactive && !go.activeInHierarchy) return;
+			if (!go.activeInHierarchy) return;
 			foreach (Component c in go.components)
 				if (c is T t) found.Add(t);
 			foreach (Transform child in go.transformComponent.children)
-				Collect(child.gameObject, includeInactive, found);
+				Collect(child.gameObject, found);
 		}
 
 		public static GameObject Find(string name)
@@ -164,7 +161,6 @@ namespace UnityEngine
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
 		public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
 	}
 
 	public class Behaviour : Component

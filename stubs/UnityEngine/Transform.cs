@@ -15,7 +15,7 @@ namespace UnityEngine
 
 		public Vector3 localPosition { get { return local; } set { local = value; } }
 		public Vector3 localScale { get { return scale; } set { scale = value; } }
-		public Vector3 localEulerAngles { get { return euler; } set { euler = value; } }
+		internal Vector3 localEulerAngles { get { return euler; } set { euler = value; } }
 
 		public Vector3 lossyScale
 		{
@@ -34,8 +34,8 @@ namespace UnityEngine
 			set { euler = parentTransform == null ? value : value - parentTransform.eulerAngles; }
 		}
 
-		public Transform parent { get { return parentTransform; } set { SetParent(value); } }
-		public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
+		public Transform parent { get { return parentTransform; } }
+		internal Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 

@@ -6,7 +6,7 @@ namespace UnityEngine.UI
 {
 	public class VertexHelper
 	{
-		public int currentVertCount { get; private set; }
+		internal int currentVertCount { get; private set; }
 
 		public void Clear() { currentVertCount = 0; }
 
