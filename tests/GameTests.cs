@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Spine.Unity;
 using TMPro;
 using UnityEngine;
@@ -167,12 +166,6 @@ public abstract class GameTest : IDisposable
 			return filled == servings;
 		}, 20));
 		Run("wait 1");
-	}
-
-	/// <summary>A private field, for state that no component shows publicly.</summary>
-	protected static object Field(object target, string name)
-	{
-		return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 	}
 
 	protected static void NoErrors()
@@ -352,7 +345,7 @@ public class GameTests : GameTest
 			Run("wait 0.016");
 			foreach (Ingredient ingredient in UnityEngine.Object.FindObjectsOfType<Ingredient>())
 			{
-				if (seen.Add(ingredient)) flags.Add((bool)Field(prep, "lastIngredientSpawnedWasRandom"));
+				if (seen.Add(ingredient)) flags.Add((bool)Scenes.get(prep, "lastIngredientSpawnedWasRandom"));
 			}
 		}
 		Assert.Contains(true, flags);

@@ -1,7 +1,6 @@
 // The utility library's jobs (15 to 17 of shared/DESIGN.md): nothing in the game calls these classes, so each test
 // builds only what the class looks up and runs frames through the host calls.
 using System;
-using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -21,11 +20,6 @@ public class LibraryTests
 		return go.AddComponent<T>();
 	}
 
-	private static void set(object _target, string _field, object _value)
-	{
-		_target.GetType().GetField(_field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(_target, _value);
-	}
-
 	/// <summary>
 	/// A scene holding the dialog with what it looks up: bg, container, header, body, confirm and cancel.
 	/// </summary>
@@ -40,13 +34,13 @@ public class LibraryTests
 			overlay.container = new GameObject("container").transform;
 			overlay.container.SetParent(overlay.transform, false);
 			header = add<TextMeshProUGUI>("header", overlay.container);
-			set(overlay, "header", header);
-			set(overlay, "body", add<TextMeshProUGUI>("body", overlay.container));
+			Scenes.set(overlay, "header", header);
+			Scenes.set(overlay, "body", add<TextMeshProUGUI>("body", overlay.container));
 			confirm = add<Button>("confirm", overlay.container);
 			confirmLabel = add<Text>("label", confirm.transform);
-			set(overlay, "confirm", confirm);
+			Scenes.set(overlay, "confirm", confirm);
 			cancel = add<Button>("cancel", overlay.container);
-			set(overlay, "cancel", cancel);
+			Scenes.set(overlay, "cancel", cancel);
 		});
 		Host.LoadScene("Dialog");
 		return overlay;
@@ -168,8 +162,8 @@ public class LibraryTests
 		BShiftButtonIconWithPress shift = new GameObject("button").AddComponent<BShiftButtonIconWithPress>();
 		GameObject unpressed = new GameObject("unpressedIcon");
 		GameObject pressed = new GameObject("pressedIcon");
-		set(shift, "unpressedIcon", unpressed);
-		set(shift, "pressedIcon", pressed);
+		Scenes.set(shift, "unpressedIcon", unpressed);
+		Scenes.set(shift, "pressedIcon", pressed);
 
 		shift.ShiftIconDown();
 		Assert.False(unpressed.activeSelf);

@@ -20,17 +20,23 @@ namespace DG.Tweening
 
         public static Tweener DOColor(this Image target, Color endValue, float duration)
         {
-            return TweenRunner.Colour(target, () => target.color, c => target.color = c, endValue, duration);
+            return Colour(target, endValue, duration);
         }
 
         public static Tweener DOFade(this Image target, float endValue, float duration)
         {
-            return TweenRunner.Alpha(target, () => target.color, c => target.color = c, endValue, duration);
+            return DOFade((Graphic)target, endValue, duration);
         }
 
         public static Tweener DOFade(this Graphic target, float endValue, float duration)
         {
             return TweenRunner.Alpha(target, () => target.color, c => target.color = c, endValue, duration);
+        }
+
+        // The colour tween of any UI graphic (Image, TextMesh Pro text).
+        internal static Tweener Colour(Graphic target, Color endValue, float duration)
+        {
+            return TweenRunner.Colour(target, () => target.color, c => target.color = c, endValue, duration);
         }
     }
 
@@ -46,12 +52,12 @@ namespace DG.Tweening
     {
         public static Tweener DOColor(this TMP_Text target, Color endValue, float duration)
         {
-            return TweenRunner.Colour(target, () => target.color, c => target.color = c, endValue, duration);
+            return DOTweenModuleUI.Colour(target, endValue, duration);
         }
 
         public static Tweener DOFade(this TMP_Text target, float endValue, float duration)
         {
-            return TweenRunner.Alpha(target, () => target.color, c => target.color = c, endValue, duration);
+            return DOTweenModuleUI.DOFade((Graphic)target, endValue, duration);
         }
     }
 
