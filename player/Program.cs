@@ -1,6 +1,7 @@
-// The start: plays the Unity engine's part for the game's scripts. It builds the scenes and prefabs (Scenes.cs),
-// loads "Gameplay", runs frames at 60 per second and reads typed commands from standard input, one a line, until
-// `quit` or the end of input, printing a short line of what each did. Commands runs the same commands for the tests.
+// The start: plays the Unity engine's part for the game's scripts. It seeds Random with its one argument if given,
+// builds the scenes and prefabs (Scenes.cs), loads "Gameplay", runs frames at 60 per second and reads typed commands
+// from standard input, one a line, until `quit` or the end of input, printing a short line of what each did. Commands
+// runs the same commands for the tests.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -13,8 +14,12 @@ using UnityEngine.UI;
 
 public static class Program
 {
-	public static void Main()
+	public static void Main(string[] _args)
 	{
+		if (_args.Length > 0)
+		{
+			UnityEngine.Random.InitState(int.Parse(_args[0], CultureInfo.InvariantCulture));
+		}
 		Console.WriteLine(Commands.Start());
 		string line;
 		while ((line = Console.ReadLine()) != null)

@@ -1,5 +1,6 @@
-// The jobs of shared/DESIGN.md (1 to 14), one test each, through the scene the start builds and its typed commands,
-// with the mended slips each in the group of its job. The rules the jobs rest on are in RuleTests.cs.
+// The game's jobs, one test each, through the scene the start builds and its typed commands: title, options, credits,
+// tutorial reset, chef pick, tickets, prep, cook, serve, trash, three strikes and results, pause, tutorial and scene
+// change. The mended slips are each in the group of its job; the rules the jobs rest on are in RuleTests.cs.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

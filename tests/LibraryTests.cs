@@ -1,5 +1,6 @@
-// The utility library's jobs (15 to 17 of shared/DESIGN.md): nothing in the game calls these classes, so each test
-// builds only what the class looks up and runs frames through the host calls.
+// The utility library's jobs: the confirm and notice dialog, the timing helpers (BCoroutine, BGameplaySleep) and the
+// small UI parts. Nothing in the game calls these classes, so each test builds only what the class looks up and runs
+// frames through the host calls.
 using System;
 using TMPro;
 using UnityEngine;
