@@ -259,8 +259,7 @@ public static class Commands
 		BoxCollider2D box = go.GetComponent<BoxCollider2D>();
 		if (box != null)
 		{
-			Vector3 scale = go.transform.lossyScale;
-			position = new Vector3(position.x + box.offset.x * scale.x, position.y + box.offset.y * scale.y);
+			position += Vector3.Scale(box.offset, go.transform.lossyScale);
 		}
 		world = position;
 		return true;

@@ -28,8 +28,7 @@ namespace DG.Tweening
             {
                 if (updater == null)
                 {
-                    foreach (Tween t in tweens) t.dead = true;
-                    tweens.Clear();
+                    ForgetOrphans();
                     GameObject go = new GameObject("[DOTween]");
                     UnityEngine.Object.DontDestroyOnLoad(go);
                     updater = go.AddComponent<TweenUpdater>();
@@ -50,13 +49,16 @@ namespace DG.Tweening
         {
             get
             {
-                if (updater == null)
-                {
-                    foreach (Tween t in tweens) t.dead = true;
-                    tweens.Clear();
-                }
+                ForgetOrphans();
                 return tweens;
             }
+        }
+
+        static void ForgetOrphans()
+        {
+            if (updater != null) return;
+            foreach (Tween t in tweens) t.dead = true;
+            tweens.Clear();
         }
 
         internal static void Step()

@@ -105,7 +105,7 @@ namespace UnityEngine
 		public static void UnloadUnusedAssets() { }
 	}
 
-	/// <summary>Kept in the file Host.PlayerPrefsPath, written on every change.</summary>
+	/// <summary>Kept in the file Host.PlayerPrefsPath, written by Save.</summary>
 	public class PlayerPrefs
 	{
 		private static Dictionary<string, string> values;
@@ -136,13 +136,11 @@ namespace UnityEngine
 		public static void SetInt(string key, int value)
 		{
 			Values[key] = value.ToString();
-			Save();
 		}
 
 		public static void DeleteAll()
 		{
 			Values.Clear();
-			Save();
 		}
 
 		public static void Save()
