@@ -27,8 +27,7 @@ public class BPersistentGameObject : MonoBehaviour
   {
     if (!isPrimary)
     {
-      // Only this component is removed, not its GameObject.
-      Destroy(this);
+      Destroy(gameObject);
     }
   }
 }

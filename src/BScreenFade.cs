@@ -55,9 +55,10 @@ public class BScreenFade : MonoBehaviour
         else
         {
             var curTween = Instance.GetComponent<DOTweenAnimation>();
-            // Completes any running tween and stops earlier fades so two coroutines never drive
-            // the alpha together.
+            // Completes any running tween, the image's fade too, and stops earlier fades so two
+            // coroutines never drive the alpha together.
             curTween.DOKill(true);
+            Instance.sp.DOKill(true);
             Instance.StopAllCoroutines();
         }
 

@@ -53,6 +53,7 @@ public class Customer : MonoBehaviour
     private AudioClip happyMClip;
     private float exitTime;
     private bool active;
+    private Tweener exitTweener;
 
     public CustomerStyle Style;
 
@@ -70,7 +71,7 @@ public class Customer : MonoBehaviour
         {
             active = false;
             // active is cleared first so the exit tween starts only once.
-            transform.DOLocalMoveY(offScreenY, .3f);
+            exitTweener = transform.DOLocalMoveY(offScreenY, .3f);
         }
     }
 
@@ -97,7 +98,8 @@ public class Customer : MonoBehaviour
         string characterName = string.Format("{0} Enter - {1}", Style, _emotion);
 
         bodySkeletonAnimation.state.SetAnimation(0, characterName, false);
-        // Jumps straight on screen; only the exit is tweened.
+        // Jumps straight on screen; only the exit is tweened, and a running exit is stopped.
+        exitTweener.Kill();
         transform.localPosition = new Vector3(transform.localPosition.x, onScreenY);
 
         bubbleSkeletonAnimation.state.SetAnimation(0, "In", false);

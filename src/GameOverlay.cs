@@ -58,6 +58,8 @@ public class GameOverlay : MonoBehaviour
             // Swing -10, 3, -1, 0.5 then 0 degrees, about 1.1 s in total.
             MenuMoveRotation(new[] { menu, clipBack });
 
+            // A fade-out still running would turn the shade off when it ends.
+            backgroundShade.DOKill(false);
             backgroundShade.gameObject.SetActive(true);
             backgroundShade.color = new Color(0, 0, 0, .1f);
             backgroundShade.DOColor(new Color(0, 0, 0, .5f), transitionTime);

@@ -8,6 +8,8 @@ using UnityEngine.UI;
 public class Phase3ServeManager : MonoBehaviour, IPhaseManager
 {
     private const float bowlCheckX = 735;
+    private const float bowlDespawnX = 1500;
+    private const float bowlDespawnY = -1000;
 
     [SerializeField] private GameObject serveTable;
     [SerializeField] private GameObject dispenser;
@@ -161,7 +163,7 @@ public class Phase3ServeManager : MonoBehaviour, IPhaseManager
 
     private void moveBowls()
     {
-        // Walks the list from the end.
+        // Walks the list from the end, so RemoveAt keeps the remaining indices valid.
         for (int i = bowls.Count - 1; i >= 0; --i)
         {
             Bowl bowl = bowls[i];
@@ -182,6 +184,13 @@ public class Phase3ServeManager : MonoBehaviour, IPhaseManager
             else
             {
                 bowl.transform.localPosition += new Vector3(bowlSpeed * Time.deltaTime, 0);
+            }
+
+            // Bowls that have left the counter, past its right end or below it, are gone for good.
+            if (bowl.transform.localPosition.x > bowlDespawnX || bowl.transform.localPosition.y < bowlDespawnY)
+            {
+                Destroy(bowl.gameObject);
+                bowls.RemoveAt(i);
             }
         }
     }

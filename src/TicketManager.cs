@@ -115,10 +115,11 @@ public class TicketManager : MonoBehaviour
                 // if tutorial, use tutorial ingredients instead
                 if (GameManager.Instance.Tutorial)
                 {
-                    // Replaces the array after value and time were computed from numIngredients,
-                    // so the tutorial ticket keeps those figures even if its ingredient count
-                    // differs. All tutorial tickets share this one static array.
+                    // Value and time are computed again for the tutorial's own ingredient count.
+                    // All tutorial tickets share this one static array.
                     requestedIngredients = TutorialIngredients;
+                    ticketValue = DesignValues.GetMoneyPerTicket(requestedIngredients.Length);
+                    ticketTime = DesignValues.GetTimePerTicket(requestedIngredients.Length, numServings);
                 }
 
                 // finally, create the ticket
@@ -171,6 +172,7 @@ public class TicketManager : MonoBehaviour
     public bool FindBestMatchingTicket(List<Ingredient> _ingredients, out Ticket _foundTicket, out bool _perfectMatch)
     {
         _foundTicket = null;
+        int fewestFailures = 2;
         foreach (Ticket ticket in tickets)
         {
             bool[] ticketTypesFilled = new bool[ticket.IngredientTypes.Length];
@@ -209,8 +211,10 @@ public class TicketManager : MonoBehaviour
             numFailures += Utilities.Count(ticketTypesFilled, false);
 
             // if everything fits, fail rate should be 0, but we should still check other tickets
-            if (numFailures <= 2)
+            // near ones (up to two failures) keep the one with the fewest
+            if (numFailures <= fewestFailures)
             {
+                fewestFailures = numFailures;
                 _foundTicket = ticket;
                 if (numFailures == 0)
                 {

@@ -256,8 +256,8 @@ public class TitleManager : MonoBehaviour {
 
     // If a chef was picked while this coroutine was waiting, the character-select music is
     // skipped, so it does not cut over the fade-out started by selectChef.
+    yield return new WaitForSeconds(transitionTime * 0.25f);
     if (!selectedChef) {
-      yield return new WaitForSeconds(transitionTime * 0.25f);
       BAudioManager.Instance.PlayMusic(characterSelectClip, null, 0f, 0f, 1);
       BAudioManager.Instance.AdjustMusicVolume(0.7f, transitionTime, 1);
     }

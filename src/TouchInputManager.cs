@@ -57,7 +57,9 @@ public class TouchInputManager : MonoBehaviour
             {
                 OnTouchEnd(worldCamera.ScreenToWorldPoint(touch.position));
 
-                // Every release schedules a clear half a second later; the next tap cancels it.
+                // Every release schedules a clear half a second later, in place of any pending one;
+                // the next tap cancels it.
+                if (touchCoolDownRoutine != null) Utilities.SafeStopCoroutine(this, ref touchCoolDownRoutine);
                 touchCoolDownRoutine = StartCoroutine(waitForTouchCooldown());
                 anyTouch = true;
             }
@@ -70,7 +72,7 @@ public class TouchInputManager : MonoBehaviour
 
     /// <summary>
     /// Taps per second over the current burst: the gaps' count divided by the summed gaps between
-    /// timestamps. Taps at 0, 0.2 and 0.4 give 2 / 0.4 = 5. Fewer than two taps returns 0.
+    /// timestamps. Taps at 0, 0.2 and 0.4 give 2 / 0.4 = 5. Fewer than two taps, or taps all in one frame, return 0.
     /// </summary>
     public static float TouchesPerSecond()
     {
@@ -83,8 +85,8 @@ public class TouchInputManager : MonoBehaviour
                 sum += touchTimeStamps[i] - touchTimeStamps[i - 1];
             }
             // Two taps in the same frame share a timestamp, giving a gap of 0; if all gaps are 0
-            // this divides by zero.
-            return (count - 1) / sum;
+            // there is no rate to measure, as with fewer than two taps.
+            return sum > 0 ? (count - 1) / sum : 0;
         }
         return 0;
     }

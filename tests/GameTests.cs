@@ -361,6 +361,23 @@ public class GameTests : GameTest
 		Assert.InRange(TouchInputManager.TouchesPerSecond(), 4.95f, 5.05f);
 	}
 
+	// Two fingers down in one frame give no rate; releasing them close together and tapping again keeps the burst.
+	[Fact]
+	public void TouchesPerSecond_TwoFingers_NoRateInOneFrame_ReleasesKeepTheBurst()
+	{
+		Host.Touch(TouchPhase.Began, Vector2.zero);
+		Host.Touch(TouchPhase.Began, Vector2.zero);
+		Run("wait 0.1");
+		Assert.Equal(0, TouchInputManager.TouchesPerSecond());
+		Host.Touch(TouchPhase.Ended, Vector2.zero);
+		Run("wait 0.05");
+		Host.Touch(TouchPhase.Ended, Vector2.zero);
+		Run("wait 0.15");
+		Host.Touch(TouchPhase.Began, Vector2.zero);
+		Run("wait 0.5");
+		Assert.InRange(TouchInputManager.TouchesPerSecond(), 6f, 7.5f);
+	}
+
 	// Slip 4: chopping faster speeds up the chef's animation, body and hands.
 	[Fact]
 	public void Chopping_RateSetsTheChefAnimationSpeed()
@@ -432,6 +449,9 @@ public class GameTests : GameTest
 		Run("wait 1");
 		Assert.Equal(0, CameraX, 0);
 		Assert.Equal("x2", Text("numberOfServingsText"));
+		// The bowls, filled or not, leave the counter and are gone.
+		Run("wait 12");
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType<Bowl>());
 		NoErrors();
 	}
 

@@ -200,6 +200,24 @@ public class LibraryTests
 	}
 
 	[Fact]
+	public void PersistentObjectOutlivesALoad_ItsCopyFromTheNextLoadIsDestroyedWhole()
+	{
+		Host.Reset();
+		Host.RegisterScene("Level", () =>
+		{
+			GameObject keeper = new GameObject("keeper");
+			keeper.AddComponent<BPersistentGameObject>();
+			keeper.AddComponent<Button>();
+		});
+		Host.LoadScene("Level");
+		Host.RunFrame();
+		Button first = UnityEngine.Object.FindObjectsOfType<Button>()[0];
+		Host.LoadScene("Level");
+		Host.RunFrame();
+		Assert.Equal(new[] { first }, UnityEngine.Object.FindObjectsOfType<Button>());
+	}
+
+	[Fact]
 	public void PlayUISfxPlaysTheLoadedClipAndThrowsOnAnUnknownSound()
 	{
 		Host.Reset();

@@ -12,6 +12,7 @@ public class RuleTests : GameTest
 	[Theory]
 	[InlineData("Tomato Rice", true, 1, true)]
 	[InlineData("Tomato Rice Fish", true, 2, true)] // a later perfect ticket beats an earlier near one
+	[InlineData("Tomato Rice Okra", true, 1, false)] // of two near tickets, the one with fewer failures
 	[InlineData("Tomato Okra", true, 1, false)]     // one unwanted, one missing
 	[InlineData("Rice Rice", true, 1, false)]       // a duplicate fills no second slot
 	[InlineData("Tomato Rice", false, 1, false)]    // still on the conveyor: not counted
