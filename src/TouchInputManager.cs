@@ -59,7 +59,7 @@ public class TouchInputManager : MonoBehaviour
 
                 // Every release schedules a clear half a second later, in place of any pending one;
                 // the next tap cancels it.
-                if (touchCoolDownRoutine != null) Utilities.SafeStopCoroutine(this, ref touchCoolDownRoutine);
+                Utilities.SafeStopCoroutine(this, ref touchCoolDownRoutine);
                 touchCoolDownRoutine = StartCoroutine(waitForTouchCooldown());
                 anyTouch = true;
             }
@@ -72,7 +72,8 @@ public class TouchInputManager : MonoBehaviour
 
     /// <summary>
     /// Taps per second over the current burst: the gaps' count divided by the summed gaps between
-    /// timestamps. Taps at 0, 0.2 and 0.4 give 2 / 0.4 = 5. Fewer than two taps, or taps all in one frame, return 0.
+    /// timestamps. Taps at 0, 0.2 and 0.4 give 2 / 0.4 = 5. Fewer than two taps, or taps all in one
+    /// frame, return 0.
     /// </summary>
     public static float TouchesPerSecond()
     {
