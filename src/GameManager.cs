@@ -250,7 +250,7 @@ public class GameManager : MonoBehaviour {
 		// A zero score counts as a failed order and costs a strike. Any positive score only plays
 		// the success sound.
 		if (ticketScore == 0) { this.addStrike (); }
-		else { BAudioManager.Instance.CreateAndPlayAudio(GameManager.Instance.ticketSuccessClip, false); }
+		else { BAudioManager.Instance.CreateAndPlayAudio(this.ticketSuccessClip, false); }
 
 		this.Score.gameObject.SetActive (true);
 		this.Score.GetComponentInChildren<TextMeshProUGUI> ().text = FormatScore (this.score);

@@ -204,7 +204,7 @@ public class Phase2CookManager : MonoBehaviour, IPhaseManager
         steamCoroutine = StartCoroutine(steamRise());
 
         // Fire.
-        GetComponent<Phase2CookManager>().Fire.GetComponent<MeshRenderer>().enabled = true;
+        Fire.GetComponent<MeshRenderer>().enabled = true;
         // fireOnComplete switches the fire to the looping Cooking animation once this one-shot
         // ends.
         Fire.state.SetAnimation(0, "CookStart", false);
@@ -348,7 +348,7 @@ public class Phase2CookManager : MonoBehaviour, IPhaseManager
     public void ResetSucker()
     {
         sucker.transform.DOLocalMove(suckerOffStagePosition, 0.3f).SetEase(Ease.OutCubic);
-        sucker.GetComponent<Spine.Unity.SkeletonAnimation>().state.SetAnimation(0, "Idle", true);
+        sucker.state.SetAnimation(0, "Idle", true);
     }
 
     /// <summary>

@@ -80,7 +80,7 @@ public class Ticket : MonoBehaviour
       timeBar.gameObject.SetActive(false);
 
     // Starts 2000 units below its slot so SetPositionAtIndex slides it up into place.
-    transform.transform.localPosition = new Vector3(0, -2000) + ZeroPosition;
+    transform.localPosition = new Vector3(0, -2000) + ZeroPosition;
 
     return this;
   }
