@@ -8,10 +8,10 @@ public class BPersistentGameObjectMaker : MonoBehaviour
   {
     var instanceCount = 0;
     // Instantiate appends "(Clone)", so that suffixed name is what is matched.
-    var ididthis = NameToCheck + "(Clone)";
+    var cloneName = NameToCheck + "(Clone)";
     foreach (var go in FindObjectsOfType<BPersistentGameObject>())
     {
-      if (go.name == ididthis)
+      if (go.name == cloneName)
         ++instanceCount;
     }
 

@@ -34,7 +34,7 @@ public class GameOverlay : MonoBehaviour
     [SerializeField]
     private GameObject spritesBackground;
 
-    protected void _setInitialPositions()
+    protected void setInitialPositions()
     {
         GetComponent<RectTransform>().anchoredPosition = offScreenPosition;
 

@@ -3,5 +3,5 @@
 /// </summary>
 public static class GamePhase
 {
-    public const int CookCupid = 1;
+    public const int Cook = 1;
 }

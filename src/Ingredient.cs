@@ -90,11 +90,11 @@ public class Ingredient : MonoBehaviour
         {
             // Each piece gets its own random duration so they fall out of step.
             float wobbleDuration = UnityEngine.Random.Range(.1f, .3f);
-            Vector3 _particlePosition = particle.transform.localPosition;
+            Vector3 particlePosition = particle.transform.localPosition;
             // Moves up to 20 units up or down, then back to the stored start height.
-            particle.transform.DOLocalMoveY(_particlePosition.y + UnityEngine.Random.Range(-20f, 20f), wobbleDuration).SetEase(Ease.InOutQuad).OnComplete(() =>
+            particle.transform.DOLocalMoveY(particlePosition.y + UnityEngine.Random.Range(-20f, 20f), wobbleDuration).SetEase(Ease.InOutQuad).OnComplete(() =>
             {
-                particle.transform.DOLocalMoveY(_particlePosition.y, wobbleDuration);
+                particle.transform.DOLocalMoveY(particlePosition.y, wobbleDuration);
             });
         }
     }

@@ -26,6 +26,6 @@ public class PauseOverlay : GameOverlay
       GameManager.Instance.Paused = false;
     });
     // Listeners are added in Start, so they exist from the first frame on.
-    _setInitialPositions();
+    setInitialPositions();
   }
 }

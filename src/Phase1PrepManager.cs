@@ -466,7 +466,7 @@ public class Phase1PrepManager : MonoBehaviour, IPhaseManager
 						}
 
 						gameManager.CurrentTicket = ticket;
-						gameManager.SwitchPhase(GamePhase.CookCupid);
+						gameManager.SwitchPhase(GamePhase.Cook);
 					}
 					else {
 						float jumpPower = 100;

@@ -32,7 +32,7 @@ public class ResultOverlay : GameOverlay
         });
         homeButton.onClick.AddListener(GameManager.Instance.ReturnToTitle);
         characterSelectButton.onClick.AddListener(GameManager.Instance.CharacterSelect);
-        _setInitialPositions();
+        setInitialPositions();
     }
 
     public void ShowResults(int _score, int _bestScore)

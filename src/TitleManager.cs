@@ -230,7 +230,7 @@ public class TitleManager : MonoBehaviour {
     lorraineClipBack.DOAnchorPos(chefSelectLorraineClipPosition, transitionTimeLorraine).SetEase(transitionEase);
     lorraineClipFront.DOAnchorPos(chefSelectLorraineClipPosition + clipFrontOffset, transitionTimeLorraine).SetEase(transitionEase);
 
-    chefSelectMoveRotatation(transitionTimeLorraine, LorraineButton.GetComponent<RectTransform>(), lorraineClipBack, lorraineClipFront);
+    chefSelectMoveRotation(transitionTimeLorraine, LorraineButton.GetComponent<RectTransform>(), lorraineClipBack, lorraineClipFront);
 
     BenedictButton.GetComponent<RectTransform>().DOAnchorPos(chefSelectBenedictPosition, transitionTimeBenedict).SetEase(transitionEase);
 
@@ -242,7 +242,7 @@ public class TitleManager : MonoBehaviour {
 
 
 
-    chefSelectMoveRotatation(transitionTimeBenedict, BenedictButton.GetComponent<RectTransform>(), benedictClipBack, benedictClipFront);
+    chefSelectMoveRotation(transitionTimeBenedict, BenedictButton.GetComponent<RectTransform>(), benedictClipBack, benedictClipFront);
 
     sprites.transform.DOLocalMoveX(0, transitionTime).SetEase(transitionEase);
 
@@ -268,7 +268,7 @@ public class TitleManager : MonoBehaviour {
     chefSelectHeaderScale();
   }
 
-  private void chefSelectMoveRotatation(float _transitionTime, params RectTransform[] _chefTransforms) {
+  private void chefSelectMoveRotation(float _transitionTime, params RectTransform[] _chefTransforms) {
     foreach (RectTransform chefTransform in _chefTransforms) {
       // Each chef and its two clips settle in a damped wobble: 10, -4, 1.5, -0.5, then 0 degrees.
       // The first swing takes the move time minus 0.8s so the shorter swings overlap its end. For
