@@ -95,9 +95,9 @@ public class Customer : MonoBehaviour
     {
         // Animation names are built as "<Style> Enter - <Emotion>", such as "F Enter - Happy"; the
         // skeleton must have one for each pair.
-        string characterName = string.Format("{0} Enter - {1}", Style, _emotion);
+        string animationName = string.Format("{0} Enter - {1}", Style, _emotion);
 
-        bodySkeletonAnimation.state.SetAnimation(0, characterName, false);
+        bodySkeletonAnimation.state.SetAnimation(0, animationName, false);
         // Jumps straight on screen; only the exit is tweened, and a running exit is stopped.
         exitTweener.Kill();
         transform.localPosition = new Vector3(transform.localPosition.x, onScreenY);

@@ -166,17 +166,17 @@ public class GameManager : MonoBehaviour {
 		if (this.gameStarted) { this.difficulty = Mathf.Min ((int)(this.TimeUnpaused * .028f), 2); }
 		if (this.Paused) { this.timePaused += Time.deltaTime; }
 		if (this.showingResults) {
-			float inTime = .5f;
+			float customerZoomRatio = .5f;
 			// Zooms in 0.01 per frame until 1.3. After that, the zoom only eases back up toward
 			// 1.32 in half steps if something has dropped it below that.
 			if (this.cameraRig.GetComponentInChildren<tk2dCamera> ().ZoomFactor < 1.3f) {
 				this.cameraRig.GetComponentInChildren<tk2dCamera> ().ZoomFactor += .01f;
-				this.Customer.transform.localScale += Vector3.one * .01f * inTime;
+				this.Customer.transform.localScale += Vector3.one * .01f * customerZoomRatio;
 			} else {
 				float addZoom = Mathf.Max ((1.25f + .07f - this.cameraRig.GetComponentInChildren<tk2dCamera> ().ZoomFactor) / 2, 0);
 				if (addZoom > 0) {
 					this.cameraRig.GetComponentInChildren<tk2dCamera> ().ZoomFactor += addZoom;
-					this.Customer.transform.localScale += Vector3.one * addZoom * inTime;
+					this.Customer.transform.localScale += Vector3.one * addZoom * customerZoomRatio;
 				}
 			}
 		}
@@ -323,18 +323,18 @@ public class GameManager : MonoBehaviour {
 	void addStrike ()
 	{
 		BAudioManager.Instance.CreateAndPlayAudio(this.ticketFailClip, false);
-		float inTime = .9f;
+		float strikeScale = .9f;
 		if (this.strikes == 0) {
 			this.strikeText.gameObject.SetActive (true);
 			this.strikeText.localScale = Vector3.one * 2;
-			this.strikeText.DOScale (Vector3.one * inTime, .3f);
+			this.strikeText.DOScale (Vector3.one * strikeScale, .3f);
 		}
 		// The guard keeps extra strikes past the number of images from indexing out of range. The
 		// count still goes up.
 		if (this.strikes < this.strikeImages.Length) {
 			this.strikeImages [this.strikes].enabled = true;
 			this.strikeImages [this.strikes].transform.localScale = Vector3.one * 2;
-			this.strikeImages [this.strikes].transform.DOScale (Vector3.one * inTime, .3f); 
+			this.strikeImages [this.strikes].transform.DOScale (Vector3.one * strikeScale, .3f); 
 		}
 
 		this.strikes++;

@@ -17,13 +17,13 @@ public class ScaleWobble : MonoBehaviour
     {
         float elapsedT = Time.time - startTime;
 
-        float delayFactor = 1;
+        float decayFactor = 1;
         // Before Play, startTime is 0, so elapsed time is counted from scene start.
-        if (elapsedT != 0 && decay != 0) delayFactor = 1 / (elapsedT * decay);
+        if (elapsedT != 0 && decay != 0) decayFactor = 1 / (elapsedT * decay);
 
-        float scaleX = Mathf.Sin(elapsedT * speed) * delayFactor * amount + 1;
+        float scaleX = Mathf.Sin(elapsedT * speed) * decayFactor * amount + 1;
         // Y is offset by stretch cycles of 2π before multiplying by speed.
-        float scaleY = Mathf.Sin((elapsedT + Mathf.PI * 2 * stretch) * speed) * delayFactor * amount + 1;
+        float scaleY = Mathf.Sin((elapsedT + Mathf.PI * 2 * stretch) * speed) * decayFactor * amount + 1;
 
         transform.localScale = new Vector3(scaleX, scaleY, transform.localScale.z);
     }
